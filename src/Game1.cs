@@ -86,8 +86,12 @@ namespace StickyBump
             IsMouseVisible = false;
             
             // don't show window borders
+#if WINDOWS
             System.Windows.Forms.Form gameForm = (System.Windows.Forms.Form)FlatRedBallServices.Owner;
             gameForm.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
+#else
+            Window.IsBorderless = true;
+#endif
 
             // The camera controls how we look at our game.  So let's just configure it to 
             // use pixel coordinates.
@@ -254,7 +258,11 @@ namespace StickyBump
             {
                 FlatRedBallServices.GraphicsOptions.IsFullScreen = false;
                 FlatRedBallServices.GraphicsOptions.SetResolution(1280, 720);
+#if WINDOWS
                 ((System.Windows.Forms.Form)FlatRedBallServices.Owner).FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
+#else
+                Window.IsBorderless = true;
+#endif
             }
         }
         #endregion

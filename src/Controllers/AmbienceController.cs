@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using FlatRedBall;
-using FlatRedBall.Math.Geometry;
 using StickyBump.Screens;
 using StickyBump.Lighting;
 using StickyBump.GameObjects;

@@ -10,21 +10,13 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using FlatRedBall;
 using FlatRedBall.Input;
-using FlatRedBall.Instructions;
-using FlatRedBall.Audio;
 using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Gui;
-using FlatRedBall.Math;
-using FlatRedBall.Math.Geometry;
-using FlatRedBall.Math.Splines;
 using FarseerPhysics;
 using FarseerPhysics.Dynamics;
 using FarseerPhysics.Factories;
 using FarseerPhysics.Collision;
 using FarseerPhysics.Dynamics.Contacts;
-using FarseerPhysics.Dynamics.Joints;
 using StickyBump.Levels;
 using StickyBump.GameObjects;
 using StickyBump.GameObjects.Car;
@@ -358,7 +350,7 @@ namespace StickyBump.Controllers
         void AddPylons()
         {
             if (findingPylonPositionsThread != null)
-                findingPylonPositionsThread.Abort();
+                findingPylonPositionsThread.Join();
             
             this.newPylonPositions = null;
             findingPylonPositionsThread = new Thread(GetNewPylonPositions);

@@ -6,7 +6,6 @@ using FlatRedBall.Graphics;
 using StickyBump.Screens;
 using StickyBump.Interface.Gui;
 using FarseerPhysics.Dynamics;
-using StickyBump.GameObjects.Base;
 using StickyBump.Lighting;
 using FarseerPhysics.Factories;
 using StickyBump.Others;

@@ -14,7 +14,6 @@ using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Graphics;
 using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Math.Geometry;
 
 using FarseerPhysics.Dynamics;
 using FarseerPhysics.Factories;

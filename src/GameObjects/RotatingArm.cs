@@ -5,7 +5,6 @@ using FarseerPhysics.Collision;
 using Microsoft.Xna.Framework;
 using FlatRedBall;
 using System;
-using FlatRedBall.Math;
 using StickyBump.Others;
 
 using StickyBump.Screens;

@@ -5,7 +5,6 @@ using StickyBump.Screens;
 using Microsoft.Xna.Framework;
 using FlatRedBall;
 using FlatRedBall.Input;
-using FlatRedBall.Math;
 using FlatRedBall.Graphics;
 using StickyBump.Others;
 using StickyBump.Lighting;

@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using FlatRedBall;
 using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Math;
 using FlatRedBall.Graphics;
 
 namespace StickyBump.Lighting

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Math.Geometry;
 #endregion
 
 namespace StickyBump.Lighting

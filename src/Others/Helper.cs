@@ -7,7 +7,6 @@ using FarseerPhysics.Dynamics.Contacts;
 using FlatRedBall;
 using System.Xml.Serialization;
 using System.IO;
-using FlatRedBall.Math;
 using FlatRedBall.Input;
 
 namespace StickyBump.Others

@@ -1,7 +1,5 @@
 using FlatRedBall;
-using FlatRedBall.Audio;
 using FlatRedBall.Input;
-using FlatRedBall.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 

@@ -3,12 +3,6 @@ using Microsoft.Xna.Framework.Graphics;
 using FlatRedBall;
 using FlatRedBall.Graphics;
 using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Math.Geometry;
-using FlatRedBall.Math;
-using FlatRedBall.IO;
-using FlatRedBall.Instructions;
-using FlatRedBall.Audio;
-using FlatRedBall.Gui;
 using Microsoft.Xna.Framework.Input;
 using FlatRedBall.Input;
 

@@ -11,13 +11,12 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using FlatRedBall;
 using AnimationChainList = FlatRedBall.Graphics.Animation.AnimationChainList;
-using FlatRedBall.Audio;
 using FlatRedBall.Input;
 using FarseerPhysics.Dynamics;
 using FarseerPhysics.Collision;
 using StickyBump.GameObjects;
 using StickyBump.Others;
-using StickyBump.Others.Helper;
+using static StickyBump.Others.Helper;
 using StickyBump.Lighting;
 #endregion
 

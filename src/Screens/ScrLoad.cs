@@ -1,7 +1,6 @@
 using FlatRedBall;
 using FlatRedBall.Graphics;
 using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Model;
 using StickyBump.Others;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;

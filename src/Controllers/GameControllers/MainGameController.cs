@@ -6,7 +6,6 @@ using StickyBump.GameObjects;
 using FlatRedBall;
 using StickyBump.Screens;
 using FlatRedBall.Input;
-using FlatRedBall.Math.Geometry;
 using StickyBump.Interface;
 using Microsoft.Xna.Framework.Input;
 using StickyBump.Others;

@@ -2,11 +2,8 @@ using System;
 using StickyBump.Screens;
 using FlatRedBall.Graphics.Particle;
 using FlatRedBall;
-using FlatRedBall.Math;
-using FlatRedBall.Instructions;
 using Microsoft.Xna.Framework;
 using StickyBump.Others;
-using FlatRedBall._2D;
 
 namespace StickyBump.GameObjects.Car
 {

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using StickyBump.Others;
 using Microsoft.Xna;
 using FlatRedBall;
-using FlatRedBall.Audio;
 using FlatRedBall.Graphics;
 using StickyBump.Controllers.Lights;
 

@@ -1,6 +1,5 @@
 using FlatRedBall;
 using FlatRedBall.Input;
-using FlatRedBall.Math;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using FlatRedBall.Graphics;

@@ -3,11 +3,8 @@ using StickyBump.GameObjects;
 using StickyBump.Screens;
 using Microsoft.Xna.Framework;
 using FlatRedBall;
-using StickyBump.Helper.Music;
-using FlatRedBall.Math.Geometry;
 using StickyBump.Lighting;
 using StickyBump.Others;
-using StickyBump.Helper.Shaders;
 using StickyBump.Interface.Gui.GuiInput;
 
 namespace StickyBump.Interface.Gui

@@ -3,11 +3,8 @@ using FlatRedBall;
 using FlatRedBall.Input;
 using StickyBump.Others;
 using StickyBump.Interface.Gui;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Math;
 
 using Microsoft.Xna.Framework;
-using FlatRedBall.Math.Geometry;
 using StickyBump.Localization;
 
 namespace StickyBump.Interface.Gui

@@ -5,11 +5,8 @@ using StickyBump.GameObjects;
 using StickyBump.Screens;
 using Microsoft.Xna.Framework;
 using FlatRedBall;
-using StickyBump.Helper.Music;
-using FlatRedBall.Math.Geometry;
 using StickyBump.Lighting;
 using StickyBump.Others;
-using StickyBump.Helper.Shaders;
 
 namespace StickyBump.Interface.Gui
 {
