@@ -9,9 +9,16 @@ namespace StickyBump.Interface.Gui
 {
     public class BuyGameMenu : GuiWindow
     {
+        public enum BuyGameState { NoTrialMode = 2 }
+
         #region members
         Text text;
         #endregion
+
+        public BuyGameMenu(BuyGameState state)
+            : this((int)state)
+        {
+        }
 
         public BuyGameMenu(int optionType)
         {
