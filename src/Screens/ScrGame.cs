@@ -155,7 +155,7 @@ namespace StickyBump.Screens
 
         public void BullyBumpsSticky(Player sticky, Player bully, bool byBomb)
         {
-            GameController.BullyBumpsSticky(sticky, bully, byBomb);
+            GameController.BullyBumpsSticky(bully, sticky, byBomb);
         }
 
         public bool BullyBumpsCollector(Player bully, Collector collector)
