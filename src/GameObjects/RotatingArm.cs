@@ -46,7 +46,7 @@ namespace StickyBump.GameObjects
             scrGame.LightEngine_.AddLight(light);
 
             body = BodyFactory.CreateBody(this.scrGame.PhysicsWorld);
-            body.BodyType = BodyType.Dynamic;
+            body.BodyType = BodyType.Kinematic;
             body.UserData = this;
             body.SleepingAllowed = false;
             body.SetTransform(new Vector2(X, Y) * 0.05f, RotationZ);
