@@ -170,13 +170,13 @@ namespace StickyBump.Tests
             Frames(1);
         }
 
-        /// <summary>Moves the top window's highlight to the item with that text and presses OK.</summary>
+        /// <summary>Moves the top window's highlight to the item whose text starts with itemText and presses OK.</summary>
         public static void Choose(string itemText)
         {
             Frames(1);
-            for (int i = 0; i < 10 && Run(() => TopWindow.ActiveItem.Text) != itemText; i++)
+            for (int i = 0; i < 10 && !Run(() => TopWindow.ActiveItem.Text).StartsWith(itemText); i++)
                 Menu(input => input.Movement = 1);
-            Assert(Run(() => TopWindow.ActiveItem.Text) == itemText, "no item " + itemText);
+            Assert(Run(() => TopWindow.ActiveItem.Text).StartsWith(itemText), "no item " + itemText);
             Menu(input => input.Ok = true);
         }
 
