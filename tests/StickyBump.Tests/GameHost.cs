@@ -190,7 +190,12 @@ namespace StickyBump.Tests
         /// <summary>Waits for the fades to end and closes what windows are open.</summary>
         public static void Settle()
         {
-            FramesUntil(() => Screen != null && !Screen.DarkFader_.IsFading);
+            // a fade stands still while a window is open
+            for (int i = 0; i < 100 && !Run(() => Screen != null && !Screen.DarkFader_.IsFading); i++)
+            {
+                CloseWindows();
+                Frames(10);
+            }
             Frames(40);
             CloseWindows();
         }
