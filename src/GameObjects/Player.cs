@@ -94,7 +94,7 @@ namespace StickyBump.GameObjects
 
         #region Methods
         /// <summary>
-        /// Puts the player's car and HUD in the arena.
+        /// Puts the player's car and HUD in the arena, for a game that starts from nothing.
         /// </summary>
         public void Activate(SpawnPoint spawnPoint)
         {
@@ -104,6 +104,7 @@ namespace StickyBump.GameObjects
             BumperCar_.OnCollision += BumperCar_OnCollision;
 
             PlayerHUD_ = new PlayerHUD(scrGame, this);
+            Score = 0;
             IsActive = true;
         }
 
