@@ -28,13 +28,14 @@ namespace StickyBump.Tests
         static readonly MethodInfo setKeys = typeof(Keyboard).GetMethod("SetKeys", BindingFlags.Static | BindingFlags.NonPublic);
         static readonly FieldInfo windows = typeof(GuiManager).GetField("windows", BindingFlags.Instance | BindingFlags.NonPublic);
         static readonly Lazy<bool> started = new Lazy<bool>(Start);
+        static Thread gameThread;
         static Game1 game;
         static TimeSpan totalTime;
 
         static bool Start()
         {
             ManualResetEventSlim ready = new ManualResetEventSlim();
-            Thread thread = new Thread(() =>
+            gameThread = new Thread(() =>
             {
                 game = new Game1();
                 game.RunOneFrame();
@@ -45,8 +46,8 @@ namespace StickyBump.Tests
                 foreach (Action action in work.GetConsumingEnumerable())
                     action();
             });
-            thread.IsBackground = true;
-            thread.Start();
+            gameThread.IsBackground = true;
+            gameThread.Start();
             ready.Wait();
             return true;
         }
@@ -96,6 +97,11 @@ namespace StickyBump.Tests
         public static void Run(Action action)
         {
             _ = started.Value;
+            if (Thread.CurrentThread == gameThread)
+            {
+                action();
+                return;
+            }
             Exception error = null;
             ManualResetEventSlim done = new ManualResetEventSlim();
             work.Add(() =>
