@@ -23,8 +23,9 @@ namespace StickyBump.GameObjects
         private const float turboFactor = 2.0f;
         private const float turboTime = 1.5f;
         private const float paralysisTime = 3.0f;
-        private const float paralysisVibrationStrength = 1.0f;
+        private const float vibrationStrength = 1.0f;
         private const float paralysisVibrationTime = 0.5f;
+        private const float bumpVibrationTime = 0.2f;
         // after a swap by a bump, neither of the two can swap by a bump again for this long
         private const float bumpGuardTime = 1.0f;
 
@@ -157,7 +158,10 @@ namespace StickyBump.GameObjects
         {
             IsBully = !IsBully;
             if (byBump)
+            {
                 timeSinceBumpSwap = 0;
+                Vibrate(bumpVibrationTime);
+            }
             if (IsActive)
                 BumperCar_.SetBumperType(!IsBully);
         }
@@ -165,8 +169,7 @@ namespace StickyBump.GameObjects
         public void Paralize()
         {
             timeParalized = paralysisTime;
-            if (InputType <= ScrGame.InputTypes.Controller3)
-                VibrationManager.Instance.Vibrate((int)InputType, paralysisVibrationStrength, paralysisVibrationTime);
+            Vibrate(paralysisVibrationTime);
         }
 
         public string GetName()
@@ -177,6 +180,13 @@ namespace StickyBump.GameObjects
         public int GetHUDPlayerIndex()
         {
             return InternalPlayerIndex;
+        }
+
+        // the pad of a pad player shakes when it is bumped or paralysed
+        private void Vibrate(float seconds)
+        {
+            if (InputType <= ScrGame.InputTypes.Controller3)
+                VibrationManager.Instance.Vibrate((int)InputType, vibrationStrength, seconds);
         }
 
         #region Collisions
