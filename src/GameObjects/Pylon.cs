@@ -35,6 +35,7 @@ namespace StickyBump.GameObjects
         private const float fadeOutSpeed = 3;
         private const float fixtureRadius = 0.5f;
         private const float minBumpForceForSound = 0.1f;
+        private const float fixtureDensity = 0.1f;
 
         private Sprite spriteMain;
         private Sprite spriteColorize;
@@ -113,7 +114,7 @@ namespace StickyBump.GameObjects
             PhysicsBody.SetTransform(new Vector2(X, Y) * 0.05f, RotationZ);
 
             // fixture
-            Fixture fixture = FixtureFactory.AttachCircle(fixtureRadius, minBumpForceForSound, PhysicsBody);
+            Fixture fixture = FixtureFactory.AttachCircle(fixtureRadius, fixtureDensity, PhysicsBody);
             fixture.Restitution = 0.8f;
             fixture.Friction = 0.8f;
             fixture.AfterCollision += new AfterCollisionEventHandler(AfterCollision);
@@ -144,7 +145,7 @@ namespace StickyBump.GameObjects
             }
 
             // collision with cars can't be turned off
-            if (PylonState != PylonStates.InActive && scrGame.GameController.RideState != ScrGame.RideStates.Active)
+            if (PylonState != PylonStates.InActive && PylonState != PylonStates.CollectedByPlayer && scrGame.GameController.RideState != ScrGame.RideStates.Active)
             {
                 SwitchState(PylonStates.InActive);
             }
