@@ -47,7 +47,7 @@ namespace StickyBump.Controllers
 
         bool addingPylons;
         Thread findingPylonPositionsThread;
-        Vector2[] newPylonPositions;
+        Vector2?[] newPylonPositions;
 
         public LevelController(Screens.ScrGame scrGame)
         {
@@ -88,7 +88,7 @@ namespace StickyBump.Controllers
             this.topEdge.BodyType = BodyType.Static;
             this.topEdge.UserData = this;
             fixture = FixtureFactory.AttachEdge((GridToPixel(0, 10) + new Vector2(-WallSize * level, -WallSize * level)) * 0.05f,
-                                                (GridToPixel(18, 10) + new Vector2(WallSize * level, -WallSize * level)) * 0.05f, this.rightEdge);
+                                                (GridToPixel(18, 10) + new Vector2(WallSize * level, -WallSize * level)) * 0.05f, this.topEdge);
             fixture.Restitution = 0.1f;
             fixture.Friction = 0f;
 
@@ -96,7 +96,7 @@ namespace StickyBump.Controllers
             this.leftEdge.BodyType = BodyType.Static;
             this.leftEdge.UserData = this;
             fixture = FixtureFactory.AttachEdge((GridToPixel(0, 0) + new Vector2(-WallSize * level, WallSize * level)) * 0.05f,
-                                                (GridToPixel(0, 10) + new Vector2(-WallSize * level, -WallSize * level)) * 0.05f, this.rightEdge);
+                                                (GridToPixel(0, 10) + new Vector2(-WallSize * level, -WallSize * level)) * 0.05f, this.leftEdge);
             fixture.Restitution = 0.1f;
             fixture.Friction = 0f;
 
@@ -104,7 +104,7 @@ namespace StickyBump.Controllers
             this.bottomEdge.BodyType = BodyType.Static;
             this.bottomEdge.UserData = this;
             fixture = FixtureFactory.AttachEdge((GridToPixel(0, 0) + new Vector2(-WallSize * level, WallSize * level)) * 0.05f,
-                                                (GridToPixel(18, 0) + new Vector2(WallSize * level, WallSize * level)) * 0.05f, this.rightEdge);
+                                                (GridToPixel(18, 0) + new Vector2(WallSize * level, WallSize * level)) * 0.05f, this.bottomEdge);
             fixture.Restitution = 0.1f;
             fixture.Friction = 0f;
 
@@ -193,7 +193,7 @@ namespace StickyBump.Controllers
                 {
                     if (newPylonPositions[i] != null)
                     {
-                        pos = newPylonPositions[i];
+                        pos = newPylonPositions[i].Value;
                         CreatePylon((int)pos.X, (int)pos.Y);
                     }
                 }
@@ -275,16 +275,17 @@ namespace StickyBump.Controllers
             float distance = 0f;
 
             // Test whether no bumper car is too close
-            foreach (Entity e in ScrGame_.Entities)
-            {
-                if (e is BumperCar)
+            lock (ScrGame_.Entities)
+                foreach (Entity e in ScrGame_.Entities)
                 {
-                    distance = (new Vector2(e.Position.X, e.Position.Y) - pos).Length();
-                    // 64 pixels distance 
-                    if (distance < LevelController.WallSize)
-                        return false;
+                    if (e is BumperCar)
+                    {
+                        distance = (new Vector2(e.Position.X, e.Position.Y) - pos).Length();
+                        // 64 pixels distance 
+                        if (distance < LevelController.WallSize)
+                            return false;
+                    }
                 }
-            }
 
             return true;
         }
@@ -365,11 +366,12 @@ namespace StickyBump.Controllers
             {
                 int nrOfPylons = 5
                                 + ScrGame_.ArrPlayers.Count(o => o != null && o.IsBully == false) * 2;
-                nrOfPylons -= ScrGame_.Entities.Count(o => o is Pylon && ((Pylon)o).PylonState == Pylon.PylonStates.CollectedByPlayer);
+                lock (ScrGame_.Entities)
+                    nrOfPylons -= ScrGame_.Entities.Count(o => o is Pylon && ((Pylon)o).PylonState == Pylon.PylonStates.CollectedByPlayer);
 
                 nrOfPylons = Math.Max(nrOfPylons, 5);
 
-                Vector2[] newPylonPositions = new Vector2[nrOfPylons];
+                Vector2?[] newPylonPositions = new Vector2?[nrOfPylons];
 
                 List<Player> scoreBoard = this.ScrGame_.GetScoreBoard();
                 float MinScoreForReduction = scoreBoard.Last().Score + (scoreBoard.First().Score - scoreBoard.Last().Score) / 2;

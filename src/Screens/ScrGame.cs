@@ -143,14 +143,17 @@ namespace StickyBump.Screens
 
         #region Others
 
+        // LevelController's pylon search reads the entities on a thread of its own
         public void AddEntity(Entity entity)
         {
-            Entities.Add(entity);
+            lock (Entities)
+                Entities.Add(entity);
         }
 
         public void RemoveEntity(Entity entity)
         {
-            Entities.Remove(entity);
+            lock (Entities)
+                Entities.Remove(entity);
         }
 
         public void BullyBumpsSticky(Player sticky, Player bully, bool byBomb)
