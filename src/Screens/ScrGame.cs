@@ -125,10 +125,12 @@ namespace StickyBump.Screens
 
 		public override void Destroy()
 		{
-            Entities.ForEach(o => { o.Destroy(); });
+            Entities.ToList().ForEach(o => { o.Destroy(); });
 
             SpriteManager.RemoveDrawableBatch(LightEngine_);
             LightEngine_.Destroy();
+
+            InputManager.ControllerConnectionEvent -= new InputManager.ControllerConnectionHandler(InputManager_ControllerConnectionEvent);
 
             GameController.Destroy();
             base.Destroy();
