@@ -17,7 +17,7 @@ namespace StickyBump.GameObjects
 
         public bool IsFlickering
         {
-            get { return timeSinceLastFlicker > 0; }
+            get { return timeSinceLastFlicker > -1; }
         }
 
         public Clock()

@@ -120,7 +120,7 @@ namespace StickyBump.Lighting
 
         public virtual void Destroy()
         {
-            SpriteManager.RemovePositionedObject(this);
+            SpriteManager.RemoveSprite(this);
             if (BackgroundSprite != null)
             {
                 SpriteManager.RemoveSprite(BackgroundSprite);

@@ -74,6 +74,11 @@ namespace StickyBump.Lighting
             lightedArea = new Rectangle(0, 0, width, height);
             standardPositionOffset = new Vector2(lightedArea.Width * 0.5f, lightedArea.Height * 0.5f);
 
+            if (renderTarget != null)
+            {
+                renderTarget.Dispose();
+                renderTargetStatic.Dispose();
+            }
             renderTarget = new RenderTarget2D(FlatRedBallServices.GraphicsDevice, lightedArea.Width, lightedArea.Height);
             renderTargetStatic = new RenderTarget2D(FlatRedBallServices.GraphicsDevice, lightedArea.Width, lightedArea.Height);
         }

@@ -85,10 +85,10 @@ namespace StickyBump.Others
             {
                 Info.userSettings = new UserSettings();
 
-                IsolatedStorageFile storeForDomain = IsolatedStorageFile.GetUserStoreForDomain();
+                using IsolatedStorageFile storeForDomain = IsolatedStorageFile.GetUserStoreForDomain();
                 if (storeForDomain.FileExists("StickyBumpSettings.xml"))
                 {
-                    IsolatedStorageFileStream isolatedStorageFileStream = storeForDomain.OpenFile("StickyBumpSettings.xml", FileMode.Open);
+                    using IsolatedStorageFileStream isolatedStorageFileStream = storeForDomain.OpenFile("StickyBumpSettings.xml", FileMode.Open);
                     XmlSerializer serializer = new XmlSerializer(typeof(UserSettings));
                     UserSettings deserializedSettings = serializer.Deserialize(isolatedStorageFileStream) as UserSettings;
                     if (deserializedSettings != null)

@@ -288,7 +288,7 @@ namespace StickyBump.Controllers.GameControllers
 
         private void ShowPauseMenu(ScrGame.InputTypes inputType, bool selectStartItem = false)
         {
-            GuiWindow pauseMenu = new LoginPauseMenu(ScrGame_, PauseMenu_OnStart, PauseMenu_OnExit, selectStartItem ? 0 : 0);
+            GuiWindow pauseMenu = new LoginPauseMenu(ScrGame_, PauseMenu_OnStart, PauseMenu_OnExit, selectStartItem ? 0 : 5);
             GuiManager.Instance.AddWindow(pauseMenu);
             GuiManager.Instance.RemoveAllInputSources();
             GuiManager.Instance.AddInputSource(GuiInputSourceFactory.CreateInputSource(inputType));

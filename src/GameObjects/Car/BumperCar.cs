@@ -303,6 +303,7 @@ namespace StickyBump.GameObjects.Car
             if (controllingPlayer != null && controllingPlayer.IsParalized)
             {
                 lights.Alpha = 0.5f;
+                lights.BackgroundSprite.Alpha = lights.Alpha;
                 lights.color = Color.Orange; 
                 timeSinceLastParalizedFlicker += TimeManager.SecondDifference;
                 if (timeSinceLastParalizedFlicker > 0.3f)
