@@ -298,12 +298,10 @@ namespace StickyBump.GameObjects.Car
 
             lights.IsOn = HasPower;
             lights.Alpha = 1.0f;
-            lights.BackgroundSprite.Alpha = lights.Alpha;
 
             if (controllingPlayer != null && controllingPlayer.IsParalized)
             {
                 lights.Alpha = 0.5f;
-                lights.BackgroundSprite.Alpha = lights.Alpha;
                 lights.color = Color.Orange; 
                 timeSinceLastParalizedFlicker += TimeManager.SecondDifference;
                 if (timeSinceLastParalizedFlicker > 0.3f)
@@ -319,6 +317,7 @@ namespace StickyBump.GameObjects.Car
                 bumperLight.IsOn = HasPower;
                 timeSinceLastParalizedFlicker = 1;
             }
+            lights.BackgroundSprite.Alpha = lights.Alpha;
 
             if(drawTrack && (spriteBumper.Red > 0.0f || spriteBumper.Green > 0.0f || spriteBumper.Blue > 0.0f))
             {
