@@ -174,9 +174,9 @@ namespace StickyBump.Controllers
             CarControllerRaceCar controller = new CarControllerRaceCar(this.ScrGame_, new Vector3(GridToPixel(x, y), 0.01f), rotation, color, startProgressAtTrack);
         }
 
-        public Levels.SpawnPoint GetSpawnpoint(int playerNumber)
+        public Levels.SpawnPoint GetSpawnPoint(int playerNumber)
         {
-            return availableLevels[LoadedLevel].GetSPawnPoint(playerNumber);
+            return availableLevels[LoadedLevel].GetSpawnPoint(playerNumber);
         }
 
         public void Update()

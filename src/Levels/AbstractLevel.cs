@@ -45,6 +45,6 @@ namespace StickyBump.Levels
         /// </summary>
         public abstract void BuildLevel();
 
-        public abstract SpawnPoint GetSPawnPoint(int playerNumber);
+        public abstract SpawnPoint GetSpawnPoint(int playerNumber);
     }
 }

@@ -72,7 +72,7 @@ namespace StickyBump.Levels
             LevelController_.CreateTurboSpot(9, 8);
         }
 
-        public override SpawnPoint GetSPawnPoint(int playerNumber)
+        public override SpawnPoint GetSpawnPoint(int playerNumber)
         {
             switch (playerNumber)
             {

@@ -62,7 +62,7 @@ namespace StickyBump.Levels
             LevelController_.CreateTurboSpot(12, 5);
         }
 
-        public override SpawnPoint GetSPawnPoint(int playerNumber)
+        public override SpawnPoint GetSpawnPoint(int playerNumber)
         {
             switch (playerNumber)
             {

@@ -49,7 +49,7 @@ namespace StickyBump.Levels
             LevelController_.CreateCollector(17, 5);
         }
 
-        public override SpawnPoint GetSPawnPoint(int playerNumber)
+        public override SpawnPoint GetSpawnPoint(int playerNumber)
         {
             switch (playerNumber)
             {

@@ -47,7 +47,7 @@ namespace StickyBump.Levels
             LevelController_.CreateRaceCar(2, 6, 0, Helper.GetRandomColor(2), 5);
         }
 
-        public override SpawnPoint GetSPawnPoint(int playerNumber)
+        public override SpawnPoint GetSpawnPoint(int playerNumber)
         {
             switch (playerNumber)
             {

@@ -19,7 +19,7 @@ namespace StickyBump.Levels
             //nothing to do, no walls, etc, etc...
         }
 
-        public override SpawnPoint GetSPawnPoint(int playerNumber)
+        public override SpawnPoint GetSpawnPoint(int playerNumber)
         {
             Vector2 sp = new Vector2( 0, 0);
 

@@ -122,7 +122,7 @@ namespace StickyBump.Tests
                 Assert.Equal(walls[level], GameHost.Run(() => Screen.Entities.OfType<Wall>().Count()));
                 Assert.Equal(2, GameHost.Run(() => Screen.Entities.OfType<Collector>().Count()));
                 Assert.True(GameHost.Run(() => Screen.ArrPlayers.Take(2).All(o =>
-                    Flat(o.BumperCar_.Position) == GameHost.Controller.LevelController_.GetSpawnpoint(o.InternalPlayerIndex).position)));
+                    Flat(o.BumperCar_.Position) == GameHost.Controller.LevelController_.GetSpawnPoint(o.InternalPlayerIndex).position)));
                 List<BumperCar> others = GameHost.Run(() => Screen.Entities.OfType<BumperCar>().Where(o => o.controllingPlayer == null).ToList());
                 Vector2[] start = GameHost.Run(() => others.Select(o => new Vector2(o.X, o.Y)).ToArray());
                 List<RotatingArm> arms = GameHost.Run(() => Screen.Entities.OfType<RotatingArm>().ToList());
@@ -213,7 +213,7 @@ namespace StickyBump.Tests
             GameHost.Run(() =>
             {
                 Body car = sticky.BumperCar_.PhysicsBody;
-                car.SetTransform(GameHost.Controller.LevelController_.GetSpawnpoint(sticky.InternalPlayerIndex).position * 0.05f, 0);
+                car.SetTransform(GameHost.Controller.LevelController_.GetSpawnPoint(sticky.InternalPlayerIndex).position * 0.05f, 0);
                 Pylon pylon = Screen.Entities.OfType<Pylon>().First(o => o.PylonState == Pylon.PylonStates.Neutral);
                 pylon.PhysicsBody.SetTransform(car.Position - Vector2.Normalize(car.Position) * 1.2f, 0);
             });

@@ -82,7 +82,7 @@ namespace StickyBump.Controllers.GameControllers
                 if (ScrGame_.ArrPlayers[i] != null)
                 {
                     Player player = ScrGame_.ArrPlayers[i];
-                    player.Activate(LevelController_.GetSpawnpoint(i));
+                    player.Activate(LevelController_.GetSpawnPoint(i));
                     if (!player.IsBully)
                         player.SwitchRole(false);
                 }
@@ -258,7 +258,7 @@ namespace StickyBump.Controllers.GameControllers
 
         public void NewPlayerJoined(Player player)
         {
-            player.Activate(LevelController_.GetSpawnpoint(player.InternalPlayerIndex));
+            player.Activate(LevelController_.GetSpawnPoint(player.InternalPlayerIndex));
         }
 
         public void PlayerDisconnected(Player player)

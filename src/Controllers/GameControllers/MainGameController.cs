@@ -70,7 +70,7 @@ namespace StickyBump.Controllers.GameControllers
             {
                 if (ScrGame_.ArrPlayers[i] != null)
                 {
-                    ScrGame_.ArrPlayers[i].Activate(LevelController_.GetSpawnpoint(i));
+                    ScrGame_.ArrPlayers[i].Activate(LevelController_.GetSpawnPoint(i));
                 }
             }
 
@@ -318,7 +318,7 @@ namespace StickyBump.Controllers.GameControllers
 
         public void NewPlayerJoined(Player player)
         {
-            player.Activate(LevelController_.GetSpawnpoint(player.InternalPlayerIndex));
+            player.Activate(LevelController_.GetSpawnPoint(player.InternalPlayerIndex));
             player.SwitchRole(false);
 
             UpdateAToJoinSprites();
