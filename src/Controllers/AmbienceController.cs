@@ -67,10 +67,10 @@ namespace StickyBump.Controllers
         {
             CreateWallLights();
 
-            rotatingLightsController.CreatLights();
+            rotatingLightsController.CreateLights();
             rotatingLightsController.IsOn = false;
 
-            coloredLightController.CreatLights();
+            coloredLightController.CreateLights();
 
             runningLightsController.CreateLights();
 
@@ -234,7 +234,7 @@ namespace StickyBump.Controllers
             PlayDJSound("BombHitsMouse");
         }
 
-        public void CollecterActivated()
+        public void CollectorActivated()
         {
             PlayDJSound("CollectorActivated");
         }

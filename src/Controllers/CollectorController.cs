@@ -72,7 +72,7 @@ namespace StickyBump.Controllers
                 {
                     if (activeCollectorsCount < lstCollectors.Count)
                     {
-                        ActivateNewController();
+                        ActivateNewCollector();
                         timeUntilNextActivation = 30.0;
                     }
                 }
@@ -135,7 +135,7 @@ namespace StickyBump.Controllers
         {
             if (endOfRound)
             {
-                DeactiveAllCollectors();
+                DeactivateAllCollectors();
             }
             else
             {
@@ -160,16 +160,16 @@ namespace StickyBump.Controllers
 
         public void EndRoundByTime()
         {
-            DeactiveAllCollectors();
+            DeactivateAllCollectors();
         }
 
         public void StartNewRound()
         {
-            DeactiveAllCollectors();
+            DeactivateAllCollectors();
             timeUntilCollectorsAppearing = 8.0;
         }
 
-        public void AddCollecterPoint(Collector collector)
+        public void AddCollectorPoint(Collector collector)
         {
             collector.SwitchState(Collector.CollectorStates.CompletelyOff);
             lstCollectors.Add(collector);
@@ -179,7 +179,7 @@ namespace StickyBump.Controllers
 
         #region Others
 
-        private void DeactiveAllCollectors()
+        private void DeactivateAllCollectors()
         {
             lstCollectors.ForEach(
                 o => { o.SwitchState(Collector.CollectorStates.CompletelyOff); });
@@ -188,7 +188,7 @@ namespace StickyBump.Controllers
             timeUntilNextActivation = -1.0;
         }
 
-        private void ActivateNewController()
+        private void ActivateNewCollector()
         {
             List<Collector> lstDisabledColles = lstCollectors
                 .Where(o => o.CollectorState == Collector.CollectorStates.Disabled).ToList();
@@ -244,7 +244,7 @@ namespace StickyBump.Controllers
             }
             collectorToActivate.SwitchState(Collector.CollectorStates.Enabled);
             activeCollectorsCount++;
-            levelController.ScrGame_.GameController.AmbienceController_.CollecterActivated();
+            levelController.ScrGame_.GameController.AmbienceController_.CollectorActivated();
         }
 
         private void SwitchCollectorStates()

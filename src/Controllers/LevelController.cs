@@ -138,7 +138,7 @@ namespace StickyBump.Controllers
         {
             this.ArrLevel[x, y] = 2;
             Collector collector = new Collector(this.ScrGame_, GridToPixel(x, y));
-            this.collectorController.AddCollecterPoint(collector);
+            this.collectorController.AddCollectorPoint(collector);
         }
 
         /// <summary>

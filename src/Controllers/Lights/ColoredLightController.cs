@@ -36,7 +36,7 @@ namespace StickyBump.Controllers.Lights
             state = ColoredLightsState.Off;
         }
 
-        public void CreatLights()
+        public void CreateLights()
         {
             Texture2D brush = ContentCentre.BrushFactory.GetRoundBrush(128, 0f);
 

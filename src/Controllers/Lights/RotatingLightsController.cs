@@ -50,7 +50,7 @@ namespace StickyBump.Controllers.Lights
             timeUntilRotationSwitch = -1;
         }
 
-        public void CreatLights()
+        public void CreateLights()
         {
             float width = 1216;
 
