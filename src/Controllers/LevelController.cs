@@ -334,7 +334,7 @@ namespace StickyBump.Controllers
             return new Vector2(gridX * WallSize - 608, -gridY * WallSize + 352) + new Vector2(LevelController.WallSize / 2, -LevelController.WallSize / 2);
         }
 
-        #region Backrgound Thread
+        #region Background Thread
 
         void RemovePylonsFromArray()
         {
@@ -384,7 +384,7 @@ namespace StickyBump.Controllers
 
                 float distance;
                 float[,] newPylonPositionChances = new float[LevelWidth, LevelHeight];
-                double newPossitionsChancesTotal = 0d;
+                double newPylonPositionChancesTotal = 0d;
                 for (int i = 0; i < LevelWidth; i++)
                 {
                     for (int j = 0; j < LevelHeight; j++)
@@ -412,7 +412,7 @@ namespace StickyBump.Controllers
                             chanceMod = MathHelper.Clamp(chanceMod, 0f, 1f);
                             
                             newPylonPositionChances[i, j] = chanceMod;
-                            newPossitionsChancesTotal += chanceMod;
+                            newPylonPositionChancesTotal += chanceMod;
                         }
                 }
 
@@ -424,7 +424,7 @@ namespace StickyBump.Controllers
                 while (counterA < nrOfPylons && counter < 1000)
                 {
                     /// New random Positions
-                    pos = (float)(FlatRedBallServices.Random.NextDouble() * newPossitionsChancesTotal);
+                    pos = (float)(FlatRedBallServices.Random.NextDouble() * newPylonPositionChancesTotal);
                     for (int i = 0; i < LevelWidth; i++)
                     {
                         for (int j = 0; j < LevelHeight; j++)

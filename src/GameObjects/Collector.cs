@@ -73,7 +73,7 @@ namespace StickyBump.GameObjects
             fixture.Restitution = 0f;
             fixture.Friction = 0f;
             fixture.OnCollision += OnCollision;
-            fixture.OnSeparation += OnSeperation;
+            fixture.OnSeparation += OnSeparation;
             fixture.IsSensor = true;
 
             this.fixturesCollidingWith = new List<Fixture>(10);
@@ -119,7 +119,7 @@ namespace StickyBump.GameObjects
             this.light.Destroy();
 
             this.body.FixtureList[0].OnCollision -= OnCollision;
-            this.body.FixtureList[0].OnSeparation -= OnSeperation;
+            this.body.FixtureList[0].OnSeparation -= OnSeparation;
             this.scrGame.PhysicsWorld.RemoveBody(this.body);
             this.fixturesCollidingWith.Clear();
 
@@ -143,7 +143,7 @@ namespace StickyBump.GameObjects
 
             return result;
         }
-        void OnSeperation(Fixture us, Fixture other)
+        void OnSeparation(Fixture us, Fixture other)
         {
             if (this.fixturesCollidingWith.Contains(other))
                 this.fixturesCollidingWith.Remove(other);

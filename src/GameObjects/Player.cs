@@ -39,7 +39,7 @@ namespace StickyBump.GameObjects
         private ScrGame scrGame;
         private IInput input;
 
-        private float timeParalized;
+        private float timeParalyzed;
         private float timeTurbo;
         private float timeSinceBumpSwap;
         #endregion
@@ -54,9 +54,9 @@ namespace StickyBump.GameObjects
         public BumperCar BumperCar_ { get; private set; }
         public PlayerHUD PlayerHUD_ { get; private set; }
 
-        public bool IsParalized
+        public bool IsParalyzed
         {
-            get { return timeParalized > 0; }
+            get { return timeParalyzed > 0; }
         }
 
         public bool HasPower
@@ -121,7 +121,7 @@ namespace StickyBump.GameObjects
             BumperCar_ = null;
             PlayerHUD_.Destroy();
             PlayerHUD_ = null;
-            timeParalized = timeTurbo = 0;
+            timeParalyzed = timeTurbo = 0;
             IsActive = false;
         }
 
@@ -143,7 +143,7 @@ namespace StickyBump.GameObjects
             input.Update();
 
             float seconds = TimeManager.SecondDifference;
-            timeParalized -= seconds;
+            timeParalyzed -= seconds;
             timeTurbo -= seconds;
             timeSinceBumpSwap += seconds;
 
@@ -166,9 +166,9 @@ namespace StickyBump.GameObjects
                 BumperCar_.SetBumperType(!IsBully);
         }
 
-        public void Paralize()
+        public void Paralyze()
         {
-            timeParalized = paralysisTime;
+            timeParalyzed = paralysisTime;
             Vibrate(paralysisVibrationTime);
         }
 
@@ -276,7 +276,7 @@ namespace StickyBump.GameObjects
         public float GetSpeed()
         {
             float speed = input.GetSpeed();
-            if (IsParalized || speed == 0)
+            if (IsParalyzed || speed == 0)
                 return 0;
 
             float force = minDriveForce + (maxDriveForce - minDriveForce) * speed;
@@ -287,7 +287,7 @@ namespace StickyBump.GameObjects
 
         public float GetDirection(float carRotation)
         {
-            if (IsParalized)
+            if (IsParalyzed)
                 return carRotation + MathHelper.PiOver2;
             return input.GetAngle(carRotation);
         }

@@ -254,10 +254,10 @@ namespace StickyBump.GameObjects
                                 if (player != null && player.IsActive && !player.IsBully && !player.Equals(other_player))
                                 {
                                     Vector2 car_player_vector = player.BumperCar_.PhysicsBody.Position - other_player.BumperCar_.PhysicsBody.Position;
-                                    Vector2 veclocity_rotated_to_angle_between_pylon_and_player = Helper.RotateVectorOverAngle(
+                                    Vector2 car_player_vector_along_velocity = Helper.RotateVectorOverAngle(
                                         car_player_vector, (float) - System.Math.Atan2(PhysicsBody.LinearVelocity.Y, PhysicsBody.LinearVelocity.X)
                                     );
-                                    if (veclocity_rotated_to_angle_between_pylon_and_player.X > 0)
+                                    if (car_player_vector_along_velocity.X > 0)
                                     {
                                         validPlayers.Add(player);
                                     }
@@ -289,7 +289,7 @@ namespace StickyBump.GameObjects
                             else
                             {
                                 // didn't find player to launch towards
-                                if (Helper.GetCollisionImpuls(contact) > minBumpForceForSound)
+                                if (Helper.GetCollisionImpulse(contact) > minBumpForceForSound)
                                 {
                                     AudioManager.Instance.SoundBank.PlayCue("BumpPylon");
                                 }
@@ -298,7 +298,7 @@ namespace StickyBump.GameObjects
                         }
                         else
                         {
-                            if (Helper.GetCollisionImpuls(contact) > minBumpForceForSound)
+                            if (Helper.GetCollisionImpulse(contact) > minBumpForceForSound)
                             {
                                 AudioManager.Instance.SoundBank.PlayCue("BumpPylon");
                             }
@@ -328,7 +328,7 @@ namespace StickyBump.GameObjects
                         else
                         {
                             // didn't hit valid sticky point
-                            if (Helper.GetCollisionImpuls(contact) > minBumpForceForSound)
+                            if (Helper.GetCollisionImpulse(contact) > minBumpForceForSound)
                             {
                                 AudioManager.Instance.SoundBank.PlayCue("BumpPylon");
                             }

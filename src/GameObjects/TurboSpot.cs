@@ -53,7 +53,7 @@ namespace StickyBump.GameObjects
             f.Restitution = 0.0f;
             f.Friction = 0.0f;
             f.OnCollision += OnCollision;
-            f.OnSeparation += OnSeperation;
+            f.OnSeparation += OnSeparation;
             f.IsSensor = true;
 
             fixturesCollidingWith = new List<Fixture>(10);
@@ -75,7 +75,7 @@ namespace StickyBump.GameObjects
             scrGame.LightEngine_.RemoveLight(light);
             light.Destroy();
             body.FixtureList[0].OnCollision -= OnCollision;
-            body.FixtureList[0].OnSeparation -= OnSeperation;
+            body.FixtureList[0].OnSeparation -= OnSeparation;
             this.scrGame.PhysicsWorld.RemoveBody(this.body);
 
             fixturesCollidingWith.Clear();
@@ -108,7 +108,7 @@ namespace StickyBump.GameObjects
             return accept;
         }
 
-        private void OnSeperation(Fixture us, Fixture other)
+        private void OnSeparation(Fixture us, Fixture other)
         {
             if (fixturesCollidingWith.Contains(other))
             {

@@ -21,14 +21,14 @@ namespace StickyBump.Others
             return vecNewVector;
         }
 
-        public static float GetCollisionImpuls(Contact contact)
+        public static float GetCollisionImpulse(Contact contact)
         {
-            float impuls = 0;
+            float impulse = 0;
             for (int i = 0; i < contact.Manifold.PointCount; i++)
             {
-                impuls = System.Math.Max(impuls, contact.Manifold.Points[i].NormalImpulse);
+                impulse = System.Math.Max(impulse, contact.Manifold.Points[i].NormalImpulse);
             }
-            return impuls;
+            return impulse;
         }
 
         public static Color GetRandomColor(int colorType)

@@ -152,7 +152,7 @@ namespace StickyBump.Tests
             {
                 Assert.False(bully.CollisionWithBomb(sticky));
                 Assert.True(sticky.CollisionWithBomb(bully));
-                Assert.True(sticky.IsParalized && !bully.IsParalized);
+                Assert.True(sticky.IsParalyzed && !bully.IsParalyzed);
             });
 
             // a paralysed car has no drive, until the paralysis wears off
@@ -160,7 +160,7 @@ namespace StickyBump.Tests
             GameHost.Frames(1);
             GameHost.Run(() => Assert.Equal(0f, sticky.GetSpeed()));
             GameHost.Frames(200);
-            GameHost.Run(() => Assert.True(!sticky.IsParalized && sticky.GetSpeed() > 0));
+            GameHost.Run(() => Assert.True(!sticky.IsParalyzed && sticky.GetSpeed() > 0));
             GameHost.Hold();
         }
 
@@ -190,8 +190,8 @@ namespace StickyBump.Tests
 
                 GameHost.FramesUntil(() => pylon.PylonState == PylonStates.PlayerBomb, 30);
                 GameHost.Run(() => Assert.Same(Of(Keyboard1), pylon.PlayerTargetedByBomb));
-                GameHost.FramesUntil(() => Of(Keyboard1).IsParalized, 180);
-                GameHost.Run(() => Assert.True(!Of(Keyboard0).IsParalized && Of(Keyboard0).IsBully && !Of(Keyboard1).IsBully));
+                GameHost.FramesUntil(() => Of(Keyboard1).IsParalyzed, 180);
+                GameHost.Run(() => Assert.True(!Of(Keyboard0).IsParalyzed && Of(Keyboard0).IsBully && !Of(Keyboard1).IsBully));
             }
             finally
             {

@@ -342,7 +342,7 @@ namespace StickyBump.Controllers.GameControllers
             }
             else
             {
-                sticky.Paralize();
+                sticky.Paralyze();
 
                 AmbienceController_.BombHitsSticky();
             }

@@ -63,7 +63,7 @@ namespace StickyBump.GameObjects.Car
         private Sprite wheelRearLeftSprite;
         private Sprite wheelRearRightSprite;
 
-        private double timeSinceLastParalizedFlicker = 0.0;
+        private double timeSinceLastParalyzedFlicker = 0.0;
 
         private FlatRedBall.Graphics.Particle.Emitter emitter;
         public bool HasStickyBumper
@@ -299,15 +299,15 @@ namespace StickyBump.GameObjects.Car
             lights.IsOn = HasPower;
             lights.Alpha = 1.0f;
 
-            if (controllingPlayer != null && controllingPlayer.IsParalized)
+            if (controllingPlayer != null && controllingPlayer.IsParalyzed)
             {
                 lights.Alpha = 0.5f;
                 lights.color = Color.Orange; 
-                timeSinceLastParalizedFlicker += TimeManager.SecondDifference;
-                if (timeSinceLastParalizedFlicker > 0.3f)
+                timeSinceLastParalyzedFlicker += TimeManager.SecondDifference;
+                if (timeSinceLastParalyzedFlicker > 0.3f)
                 {
                     bumperLight.IsOn = !bumperLight.IsOn && HasPower;
-                    timeSinceLastParalizedFlicker = 0.0;
+                    timeSinceLastParalyzedFlicker = 0.0;
                 }
             }
             else
@@ -315,7 +315,7 @@ namespace StickyBump.GameObjects.Car
                 lights.Alpha = 1.0f;
                 lights.color = Color.White;
                 bumperLight.IsOn = HasPower;
-                timeSinceLastParalizedFlicker = 1;
+                timeSinceLastParalyzedFlicker = 1;
             }
             lights.BackgroundSprite.Alpha = lights.Alpha;
 
@@ -355,7 +355,7 @@ namespace StickyBump.GameObjects.Car
             bumperLight.AlphaRate = 0.0f;
             drawTrack = false;
 
-            timeSinceLastParalizedFlicker = 1;
+            timeSinceLastParalyzedFlicker = 1;
         }
 
         public void FlashEffect(Color color, bool drawTrack)

@@ -24,27 +24,27 @@ namespace StickyBump.Interface.Gui
         {
             Width = 900;
             Height = 280;
-            string textt;
+            string message;
 
             if (optionType == 1)
             {
                 Width = 940;
-                textt = "Sorry! Other arenas are only available in the full version.";
+                message = "Sorry! Other arenas are only available in the full version.";
             }
             else if (optionType == 2)
             {
                 Width = 800;
-                textt = "This arena is only available in the full version.";
+                message = "This arena is only available in the full version.";
             }
             else
             {
-                textt = "Sorry! This option is only available in the full version.";
+                message = "Sorry! This option is only available in the full version.";
             }
-            textt += System.Environment.NewLine + "Do you want to buy the full version?";
+            message += System.Environment.NewLine + "Do you want to buy the full version?";
             
 
             //buildtext
-            text = TextManager.AddText(textt, StickyBump.Others.ContentCentre.fntMenuText);
+            text = TextManager.AddText(message, StickyBump.Others.ContentCentre.fntMenuText);
             text.AttachTo(this, false);
             text.RelativePosition = new Microsoft.Xna.Framework.Vector3(0, 70, 0.1f);
             text.HorizontalAlignment = FlatRedBall.Graphics.HorizontalAlignment.Center;
