@@ -13,7 +13,7 @@ namespace StickyBump.Controllers
 {
     public class AmbienceController
     {
-        public ScrGame scrGame_ { get; private set; }
+        public ScrGame ScrGame_ { get; private set; }
 
         private const bool useBlueWallLights = false;
 
@@ -45,7 +45,7 @@ namespace StickyBump.Controllers
         public AmbienceController(LevelController levelController, ScrGame scrGame, bool isLoginScreenActive)
         {
             this.levelController = levelController;
-            this.scrGame_ = scrGame;
+            this.ScrGame_ = scrGame;
             this.isLoginScreenActive = isLoginScreenActive;
 
             rotatingLightsController = new RotatingLightsController(this);
@@ -82,7 +82,7 @@ namespace StickyBump.Controllers
             foreach (Light light in wallLights)
             {
                 light.Destroy();
-                scrGame_.LightEngine_.RemoveLight(light);
+                ScrGame_.LightEngine_.RemoveLight(light);
             }
             wallLights.Clear();
 
@@ -111,7 +111,7 @@ namespace StickyBump.Controllers
                 }
             }
 
-            scrGame_.LightEngine_.ambientLight = Color.White * 0.5f * ambientLightAlpha;
+            ScrGame_.LightEngine_.ambientLight = Color.White * 0.5f * ambientLightAlpha;
 
             if (timeUntilRandomSound == 0)
             {

@@ -73,38 +73,38 @@ namespace StickyBump.Controllers
 
         public void BuildLevel(int levelToLoad)
         {
-            float level = 0.54f;
+            float edgeOffset = 0.54f;
 
             // Build outer edges
             this.rightEdge = BodyFactory.CreateBody(this.ScrGame_.PhysicsWorld);
             this.rightEdge.BodyType = BodyType.Static;
             this.rightEdge.UserData = this;
-            Fixture fixture = FixtureFactory.AttachEdge((GridToPixel(18, 0) + new Vector2(WallSize * level, +WallSize * level)) * 0.05f,
-                                                        (GridToPixel(18, 10) + new Vector2(WallSize * level, -WallSize * level)) * 0.05f, this.rightEdge);
+            Fixture fixture = FixtureFactory.AttachEdge((GridToPixel(18, 0) + new Vector2(WallSize * edgeOffset, +WallSize * edgeOffset)) * 0.05f,
+                                                        (GridToPixel(18, 10) + new Vector2(WallSize * edgeOffset, -WallSize * edgeOffset)) * 0.05f, this.rightEdge);
             fixture.Restitution = 0.1f;
             fixture.Friction = 0f;
 
             this.topEdge = BodyFactory.CreateBody(this.ScrGame_.PhysicsWorld);
             this.topEdge.BodyType = BodyType.Static;
             this.topEdge.UserData = this;
-            fixture = FixtureFactory.AttachEdge((GridToPixel(0, 10) + new Vector2(-WallSize * level, -WallSize * level)) * 0.05f,
-                                                (GridToPixel(18, 10) + new Vector2(WallSize * level, -WallSize * level)) * 0.05f, this.topEdge);
+            fixture = FixtureFactory.AttachEdge((GridToPixel(0, 10) + new Vector2(-WallSize * edgeOffset, -WallSize * edgeOffset)) * 0.05f,
+                                                (GridToPixel(18, 10) + new Vector2(WallSize * edgeOffset, -WallSize * edgeOffset)) * 0.05f, this.topEdge);
             fixture.Restitution = 0.1f;
             fixture.Friction = 0f;
 
             this.leftEdge = BodyFactory.CreateBody(this.ScrGame_.PhysicsWorld);
             this.leftEdge.BodyType = BodyType.Static;
             this.leftEdge.UserData = this;
-            fixture = FixtureFactory.AttachEdge((GridToPixel(0, 0) + new Vector2(-WallSize * level, WallSize * level)) * 0.05f,
-                                                (GridToPixel(0, 10) + new Vector2(-WallSize * level, -WallSize * level)) * 0.05f, this.leftEdge);
+            fixture = FixtureFactory.AttachEdge((GridToPixel(0, 0) + new Vector2(-WallSize * edgeOffset, WallSize * edgeOffset)) * 0.05f,
+                                                (GridToPixel(0, 10) + new Vector2(-WallSize * edgeOffset, -WallSize * edgeOffset)) * 0.05f, this.leftEdge);
             fixture.Restitution = 0.1f;
             fixture.Friction = 0f;
 
             this.bottomEdge = BodyFactory.CreateBody(this.ScrGame_.PhysicsWorld);
             this.bottomEdge.BodyType = BodyType.Static;
             this.bottomEdge.UserData = this;
-            fixture = FixtureFactory.AttachEdge((GridToPixel(0, 0) + new Vector2(-WallSize * level, WallSize * level)) * 0.05f,
-                                                (GridToPixel(18, 0) + new Vector2(WallSize * level, WallSize * level)) * 0.05f, this.bottomEdge);
+            fixture = FixtureFactory.AttachEdge((GridToPixel(0, 0) + new Vector2(-WallSize * edgeOffset, WallSize * edgeOffset)) * 0.05f,
+                                                (GridToPixel(18, 0) + new Vector2(WallSize * edgeOffset, WallSize * edgeOffset)) * 0.05f, this.bottomEdge);
             fixture.Restitution = 0.1f;
             fixture.Friction = 0f;
 
@@ -416,12 +416,12 @@ namespace StickyBump.Controllers
                         }
                 }
 
-                int counter = 0, counterA = 0;
+                int tries = 0, positionsFound = 0;
 
                 float pos;
                 Vector2 vecPos = Vector2.Zero;
                 bool notAssigned;
-                while (counterA < nrOfPylons && counter < 1000)
+                while (positionsFound < nrOfPylons && tries < 1000)
                 {
                     /// New random Positions
                     pos = (float)(FlatRedBallServices.Random.NextDouble() * newPylonPositionChancesTotal);
@@ -447,8 +447,8 @@ namespace StickyBump.Controllers
 
                                 if (notAssigned && IsPlaceFree(i, j))
                                 {
-                                    newPylonPositions[counterA] = new Vector2(i, j);
-                                    counterA++;
+                                    newPylonPositions[positionsFound] = new Vector2(i, j);
+                                    positionsFound++;
                                 }
 
                                 i = LevelWidth;
@@ -456,7 +456,7 @@ namespace StickyBump.Controllers
                             }
                         }
                     }
-                    counter++;
+                    tries++;
                 }
 
                 if (this.newPylonPositions == null)

@@ -63,20 +63,20 @@ namespace StickyBump.Others
 
         public static string ConvertTimeToString(double dTime, bool showCentiSeconds)
         {
-            StringBuilder txtJoinTime = new StringBuilder();
-            txtJoinTime.Append(System.Math.Floor(dTime / 60d).ToString("00"));
-            txtJoinTime.Append(":");
+            StringBuilder timeText = new StringBuilder();
+            timeText.Append(System.Math.Floor(dTime / 60d).ToString("00"));
+            timeText.Append(":");
             if (!showCentiSeconds)
             {
-                txtJoinTime.Append(System.Math.Floor(dTime % 60d).ToString("00"));
+                timeText.Append(System.Math.Floor(dTime % 60d).ToString("00"));
             }
             else
             {
-                txtJoinTime.Append(System.Math.Floor(dTime % 60d).ToString("00"));
-                txtJoinTime.Append(".");
-                txtJoinTime.Append(System.Math.Floor(dTime * 100d % 100d).ToString("00"));
+                timeText.Append(System.Math.Floor(dTime % 60d).ToString("00"));
+                timeText.Append(".");
+                timeText.Append(System.Math.Floor(dTime * 100d % 100d).ToString("00"));
             }
-            return txtJoinTime.ToString();
+            return timeText.ToString();
         }
 
         public static bool ReadUserSettings()

@@ -366,13 +366,13 @@ namespace StickyBump.Controllers.GameControllers
 
         public void StickyBumpsCollector(Player sticky, Collector collector)
         {
-            bool stickyHighestCharge = true;
+            bool stickyHighestScore = true;
             for (int i = 0; i < this.ScrGame_.ArrPlayers.Length; ++i)
             {
                 if (this.ScrGame_.ArrPlayers[i] != null && this.ScrGame_.ArrPlayers[i] != sticky &&
                     this.ScrGame_.ArrPlayers[i].Score >= sticky.Score)
                 {
-                    stickyHighestCharge = false;
+                    stickyHighestScore = false;
                     break;
                 }
             }
@@ -392,7 +392,7 @@ namespace StickyBump.Controllers.GameControllers
 
             LevelController_.StickyTurnsIn(collector, mouseWasKilled, false);
 
-            AmbienceController_.StickyBumpedCollector(stickyHighestCharge, sticky);
+            AmbienceController_.StickyBumpedCollector(stickyHighestScore, sticky);
         }
 
         public void FadeInDone()
@@ -698,8 +698,8 @@ namespace StickyBump.Controllers.GameControllers
 
         private void ShowLoginMenu(ScrGame.InputTypes inputType)
         {
-            int initialLess = ScrGame_.GetNextPlayerNumber();
-            GuiWindow windowLogin = new GameLoginMenu(inputType, initialLess, (int)inputType + 1,
+            int playerNumber = ScrGame_.GetNextPlayerNumber();
+            GuiWindow windowLogin = new GameLoginMenu(inputType, playerNumber, (int)inputType + 1,
                 new GameLoginMenu.GameLoginMenuDelegate(LoginMenu_OnContinueClicked),
                 new GameLoginMenu.GameLoginMenuDelegate(LoginMenu_OnRestartClicked));
             GuiManager.Instance.AddWindow(windowLogin);

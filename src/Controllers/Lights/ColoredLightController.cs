@@ -48,7 +48,7 @@ namespace StickyBump.Controllers.Lights
                     light.ScaleX = light.ScaleY = lightRadius;
                     light.Position = new Vector3(400f * (i - 1), 360f * (j - 0.5f), 0);
                     light.Alpha = 0;
-                    ambienceController.scrGame_.LightEngine_.AddLight(light);
+                    ambienceController.ScrGame_.LightEngine_.AddLight(light);
                     lights.Add(light);
                 }
             }
@@ -71,7 +71,7 @@ namespace StickyBump.Controllers.Lights
         {
             foreach (Light light in lights)
             {
-                ambienceController.scrGame_.LightEngine_.RemoveLight(light);
+                ambienceController.ScrGame_.LightEngine_.RemoveLight(light);
                 light.Destroy();
             }
             lights.Clear();

@@ -50,7 +50,7 @@ namespace StickyBump.GameObjects.Lights
                 beams[i].ScaleY = beamWidth * 0.5f;
                 beams[i].RelativeX = (i == 0 ? 1 : -1) * beamLength * 0.5f;
                 beams[i].AttachTo(hub, false);
-                ambienceController.scrGame_.LightEngine_.AddLight(beams[i]);
+                ambienceController.ScrGame_.LightEngine_.AddLight(beams[i]);
             }
 
             rotationSpeed = minRotationSpeed;
@@ -94,7 +94,7 @@ namespace StickyBump.GameObjects.Lights
         {
             foreach (Light beam in beams)
             {
-                ambienceController.scrGame_.LightEngine_.RemoveLight(beam);
+                ambienceController.ScrGame_.LightEngine_.RemoveLight(beam);
                 beam.Destroy();
             }
             SpriteManager.RemovePositionedObject(hub);

@@ -37,7 +37,7 @@ namespace StickyBump.GameObjects.Lights
             
             Animate = true;
             
-            ambienceController.scrGame_.LightEngine_.AddLight(this);
+            ambienceController.ScrGame_.LightEngine_.AddLight(this);
             
         } 
 
@@ -66,7 +66,7 @@ namespace StickyBump.GameObjects.Lights
 
         public override void Destroy()
         {
-            ambienceController.scrGame_.LightEngine_.RemoveLight(this);
+            ambienceController.ScrGame_.LightEngine_.RemoveLight(this);
             base.Destroy();
         }
         #endregion
