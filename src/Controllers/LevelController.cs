@@ -20,6 +20,7 @@ using FarseerPhysics.Dynamics.Contacts;
 using StickyBump.Levels;
 using StickyBump.GameObjects;
 using StickyBump.GameObjects.Car;
+using StickyBump.Physics;
 using System.Threading;
 
 namespace StickyBump.Controllers
@@ -79,32 +80,32 @@ namespace StickyBump.Controllers
             this.rightEdge = BodyFactory.CreateBody(this.ScrGame_.PhysicsWorld);
             this.rightEdge.BodyType = BodyType.Static;
             this.rightEdge.UserData = this;
-            Fixture fixture = FixtureFactory.AttachEdge((GridToPixel(18, 0) + new Vector2(WallSize * edgeOffset, +WallSize * edgeOffset)) * 0.05f,
-                                                        (GridToPixel(18, 10) + new Vector2(WallSize * edgeOffset, -WallSize * edgeOffset)) * 0.05f, this.rightEdge);
+            Fixture fixture = FixtureFactory.AttachEdge((GridToPixel(18, 0) + new Vector2(WallSize * edgeOffset, +WallSize * edgeOffset)) * PhysicsManager.FLAT_REDBALL_TO_METERS,
+                                                        (GridToPixel(18, 10) + new Vector2(WallSize * edgeOffset, -WallSize * edgeOffset)) * PhysicsManager.FLAT_REDBALL_TO_METERS, this.rightEdge);
             fixture.Restitution = 0.1f;
             fixture.Friction = 0f;
 
             this.topEdge = BodyFactory.CreateBody(this.ScrGame_.PhysicsWorld);
             this.topEdge.BodyType = BodyType.Static;
             this.topEdge.UserData = this;
-            fixture = FixtureFactory.AttachEdge((GridToPixel(0, 10) + new Vector2(-WallSize * edgeOffset, -WallSize * edgeOffset)) * 0.05f,
-                                                (GridToPixel(18, 10) + new Vector2(WallSize * edgeOffset, -WallSize * edgeOffset)) * 0.05f, this.topEdge);
+            fixture = FixtureFactory.AttachEdge((GridToPixel(0, 10) + new Vector2(-WallSize * edgeOffset, -WallSize * edgeOffset)) * PhysicsManager.FLAT_REDBALL_TO_METERS,
+                                                (GridToPixel(18, 10) + new Vector2(WallSize * edgeOffset, -WallSize * edgeOffset)) * PhysicsManager.FLAT_REDBALL_TO_METERS, this.topEdge);
             fixture.Restitution = 0.1f;
             fixture.Friction = 0f;
 
             this.leftEdge = BodyFactory.CreateBody(this.ScrGame_.PhysicsWorld);
             this.leftEdge.BodyType = BodyType.Static;
             this.leftEdge.UserData = this;
-            fixture = FixtureFactory.AttachEdge((GridToPixel(0, 0) + new Vector2(-WallSize * edgeOffset, WallSize * edgeOffset)) * 0.05f,
-                                                (GridToPixel(0, 10) + new Vector2(-WallSize * edgeOffset, -WallSize * edgeOffset)) * 0.05f, this.leftEdge);
+            fixture = FixtureFactory.AttachEdge((GridToPixel(0, 0) + new Vector2(-WallSize * edgeOffset, WallSize * edgeOffset)) * PhysicsManager.FLAT_REDBALL_TO_METERS,
+                                                (GridToPixel(0, 10) + new Vector2(-WallSize * edgeOffset, -WallSize * edgeOffset)) * PhysicsManager.FLAT_REDBALL_TO_METERS, this.leftEdge);
             fixture.Restitution = 0.1f;
             fixture.Friction = 0f;
 
             this.bottomEdge = BodyFactory.CreateBody(this.ScrGame_.PhysicsWorld);
             this.bottomEdge.BodyType = BodyType.Static;
             this.bottomEdge.UserData = this;
-            fixture = FixtureFactory.AttachEdge((GridToPixel(0, 0) + new Vector2(-WallSize * edgeOffset, WallSize * edgeOffset)) * 0.05f,
-                                                (GridToPixel(18, 0) + new Vector2(WallSize * edgeOffset, WallSize * edgeOffset)) * 0.05f, this.bottomEdge);
+            fixture = FixtureFactory.AttachEdge((GridToPixel(0, 0) + new Vector2(-WallSize * edgeOffset, WallSize * edgeOffset)) * PhysicsManager.FLAT_REDBALL_TO_METERS,
+                                                (GridToPixel(18, 0) + new Vector2(WallSize * edgeOffset, WallSize * edgeOffset)) * PhysicsManager.FLAT_REDBALL_TO_METERS, this.bottomEdge);
             fixture.Restitution = 0.1f;
             fixture.Friction = 0f;
 

@@ -12,6 +12,7 @@ using FarseerPhysics.Dynamics.Contacts;
 using FarseerPhysics.Factories;
 using FarseerPhysics.Dynamics;
 using StickyBump.Others;
+using StickyBump.Physics;
 using Microsoft.Xna.Framework;
 
 namespace StickyBump.GameObjects
@@ -68,8 +69,8 @@ namespace StickyBump.GameObjects
             this.body.UserData = this;
             this.body.SleepingAllowed = true;
             this.body.LinearDamping = 0f;
-            this.body.SetTransform(new Vector2(this.X, this.Y) * 0.05f, this.RotationZ);
-            Fixture fixture = FixtureFactory.AttachCircle(spriteHatch.ScaleX * 0.9f * 0.05f, 1f, this.body);
+            this.body.SetTransform(new Vector2(this.X, this.Y) * PhysicsManager.FLAT_REDBALL_TO_METERS, this.RotationZ);
+            Fixture fixture = FixtureFactory.AttachCircle(spriteHatch.ScaleX * 0.9f * PhysicsManager.FLAT_REDBALL_TO_METERS, 1f, this.body);
             fixture.Restitution = 0f;
             fixture.Friction = 0f;
             fixture.OnCollision += OnCollision;

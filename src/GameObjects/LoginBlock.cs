@@ -9,6 +9,7 @@ using FarseerPhysics.Dynamics;
 using StickyBump.Lighting;
 using FarseerPhysics.Factories;
 using StickyBump.Others;
+using StickyBump.Physics;
 
 namespace StickyBump.GameObjects
 {
@@ -56,7 +57,7 @@ namespace StickyBump.GameObjects
             physicsBody = BodyFactory.CreateBody(scrGame.PhysicsWorld);
             physicsBody.BodyType = FarseerPhysics.Dynamics.BodyType.Static;
             physicsBody.UserData = this;
-            physicsBody.SetTransform(position * 0.05f, RotationZ);
+            physicsBody.SetTransform(position * PhysicsManager.FLAT_REDBALL_TO_METERS, RotationZ);
 
             Fixture physicsFixture = FixtureFactory.AttachRectangle(9.6f, 9.6f, 7, Vector2.Zero, physicsBody);
             physicsFixture.Restitution = 0.1f;

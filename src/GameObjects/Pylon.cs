@@ -24,6 +24,7 @@ using StickyBump.Others;
 using StickyBump.Lighting;
 using StickyBump.Controllers;
 using StickyBump.GameObjects.Car;
+using StickyBump.Physics;
 #endregion
 
 namespace StickyBump.GameObjects
@@ -111,7 +112,7 @@ namespace StickyBump.GameObjects
             PhysicsBody.SleepingAllowed = true;
             PhysicsBody.LinearDamping = 0.7f;
             PhysicsBody.AngularDamping = 1.5f;
-            PhysicsBody.SetTransform(new Vector2(X, Y) * 0.05f, RotationZ);
+            PhysicsBody.SetTransform(new Vector2(X, Y) * PhysicsManager.FLAT_REDBALL_TO_METERS, RotationZ);
 
             // fixture
             Fixture fixture = FixtureFactory.AttachCircle(fixtureRadius, fixtureDensity, PhysicsBody);
@@ -134,7 +135,7 @@ namespace StickyBump.GameObjects
 
             if (PylonState != PylonStates.CollectedByPlayer)
             {
-                Position = new Vector3(PhysicsBody.Position / 0.05f, Z);
+                Position = new Vector3(PhysicsBody.Position / PhysicsManager.FLAT_REDBALL_TO_METERS, Z);
                 RotationZ = PhysicsBody.Rotation + missileRotation;
             }
 
@@ -220,7 +221,7 @@ namespace StickyBump.GameObjects
 
         public void DetachFromBumper()
         {
-            PhysicsBody.Position = new Vector2(Position.X, Position.Y) * 0.05f;
+            PhysicsBody.Position = new Vector2(Position.X, Position.Y) * PhysicsManager.FLAT_REDBALL_TO_METERS;
             fadingOut = true;
             SwitchState(PylonStates.Disappearing);
         }

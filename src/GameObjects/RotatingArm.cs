@@ -9,6 +9,7 @@ using StickyBump.Others;
 
 using StickyBump.Screens;
 using StickyBump.Lighting;
+using StickyBump.Physics;
 
 namespace StickyBump.GameObjects
 {
@@ -49,7 +50,7 @@ namespace StickyBump.GameObjects
             body.BodyType = BodyType.Kinematic;
             body.UserData = this;
             body.SleepingAllowed = false;
-            body.SetTransform(new Vector2(X, Y) * 0.05f, RotationZ);
+            body.SetTransform(new Vector2(X, Y) * PhysicsManager.FLAT_REDBALL_TO_METERS, RotationZ);
             
             Fixture circleFloorFixture = FixtureFactory.AttachCircle(1.5500001f, 1f, body);
             circleFloorFixture.Restitution = .1f;

@@ -12,6 +12,7 @@ using FarseerPhysics.Dynamics;
 using FarseerPhysics.Factories;
 using FarseerPhysics.Dynamics.Contacts;
 using StickyBump.GameObjects.Car;
+using StickyBump.Physics;
 
 namespace StickyBump.GameObjects
 {
@@ -46,9 +47,9 @@ namespace StickyBump.GameObjects
             body.UserData = this;
             body.SleepingAllowed = true;
             body.LinearDamping = 0f;
-            body.SetTransform(new Vector2(X, Y) * 0.05f, RotationZ);
+            body.SetTransform(new Vector2(X, Y) * PhysicsManager.FLAT_REDBALL_TO_METERS, RotationZ);
 
-            Fixture f = FixtureFactory.AttachCircle(sprite.ScaleX * 0.9f * 0.05f, 1f, body);
+            Fixture f = FixtureFactory.AttachCircle(sprite.ScaleX * 0.9f * PhysicsManager.FLAT_REDBALL_TO_METERS, 1f, body);
 
             f.Restitution = 0.0f;
             f.Friction = 0.0f;

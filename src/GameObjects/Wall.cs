@@ -1,6 +1,8 @@
 using StickyBump.Screens;
 using Microsoft.Xna.Framework;
 using StickyBump.Others;
+using StickyBump.Controllers;
+using StickyBump.Physics;
 
 namespace StickyBump.GameObjects
 {
@@ -17,7 +19,7 @@ namespace StickyBump.GameObjects
             Position = new Vector3(position, -0.01f);
             this.isSolidWall = isSolidWall;
 
-            float size = 64;
+            float size = LevelController.WallSize;
 
             sprite = FlatRedBall.SpriteManager.AddSprite(ContentCentre.texWall);
             sprite.PixelSize = 0.5f;
@@ -31,9 +33,9 @@ namespace StickyBump.GameObjects
             physicsBody.LinearDamping = 5f;
             physicsBody.AngularDamping = 5f;
             physicsBody.UserData = this;
-            physicsBody.SetTransform(position * 0.05f, RotationZ);
+            physicsBody.SetTransform(position * PhysicsManager.FLAT_REDBALL_TO_METERS, RotationZ);
 
-            FarseerPhysics.Dynamics.Fixture fixture = FarseerPhysics.Factories.FixtureFactory.AttachRectangle(size * 0.05f, size * 0.05f, 7.0f, Vector2.Zero, physicsBody);
+            FarseerPhysics.Dynamics.Fixture fixture = FarseerPhysics.Factories.FixtureFactory.AttachRectangle(size * PhysicsManager.FLAT_REDBALL_TO_METERS, size * PhysicsManager.FLAT_REDBALL_TO_METERS, 7.0f, Vector2.Zero, physicsBody);
             fixture.Restitution = 0.1f;
             fixture.Friction = 0;
         }
@@ -52,7 +54,7 @@ namespace StickyBump.GameObjects
 
             if (!isSolidWall)
             {
-                Position = new Vector3(physicsBody.Position / 0.05f, Z);
+                Position = new Vector3(physicsBody.Position / PhysicsManager.FLAT_REDBALL_TO_METERS, Z);
                 RotationZ = physicsBody.Rotation;
             }
         }
