@@ -226,18 +226,18 @@ namespace StickyBump
             {
                 // get aspect ratio
                 float aspectSource = 1280f / 720f;
-                float aspectDisplay = (float)displayWidth / (float)displayHeight;
+                float aspectDisplay = (float)displayWidth / displayHeight;
 
                 // horizontal black bars
                 if (aspectDisplay < aspectSource)
                 {
-                    float height = (float)displayWidth / aspectSource;
+                    float height = displayWidth / aspectSource;
                     dRect = new Rectangle(0, (int)(displayHeight - height) / 2, displayWidth, (int)height);
                 }
                 // vertical black bars
                 else if (aspectDisplay > aspectSource)
                 {
-                    float width = (float)displayHeight * aspectSource;
+                    float width = displayHeight * aspectSource;
                     dRect = new Rectangle((int)(displayWidth - width) / 2, 0, (int)width, displayHeight);
                 }
                 else

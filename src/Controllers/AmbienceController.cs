@@ -101,9 +101,9 @@ namespace StickyBump.Controllers
             if (ambientLightAlphaTarget != -1)
             {
                 if (ambientLightAlpha < ambientLightAlphaTarget)
-                    ambientLightAlpha = (float)System.Math.Min(ambientLightAlpha + ambientLightAlphaRate * TimeManager.SecondDifference, ambientLightAlphaTarget);
+                    ambientLightAlpha = System.Math.Min(ambientLightAlpha + ambientLightAlphaRate * TimeManager.SecondDifference, ambientLightAlphaTarget);
                 else if (ambientLightAlpha > ambientLightAlphaTarget)
-                    ambientLightAlpha = (float)System.Math.Max(ambientLightAlpha - ambientLightAlphaRate * TimeManager.SecondDifference, ambientLightAlphaTarget);
+                    ambientLightAlpha = System.Math.Max(ambientLightAlpha - ambientLightAlphaRate * TimeManager.SecondDifference, ambientLightAlphaTarget);
                 else
                 {
                     ambientLightAlphaTarget = -1;

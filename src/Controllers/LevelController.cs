@@ -399,7 +399,7 @@ namespace StickyBump.Controllers
                             if (StickyBump.Others.Info.userSettings.Balancing)
                                 for (int q = 0; q < nrOfPlayers; q++)
                                 {
-                                    distance = (GridToPixel((int)i, (int)j) - playerPosition[q]).LengthSquared();
+                                    distance = (GridToPixel(i, j) - playerPosition[q]).LengthSquared();
 
                                     // Reducing Spawnrate near players between the inner and the outer radius
                                     if (distance <= (OuterRadius * OuterRadius)

@@ -90,8 +90,8 @@ namespace StickyBump.GameObjects
 
             if (CollectorState == CollectorStates.Enabled)
             {
-                if (this.spritePylon.Texture == ((List<AnimationFrame>)this.spritePylon.AnimationChains[0])[2].Texture
-                || this.spritePylon.Texture == ((List<AnimationFrame>)this.spritePylon.AnimationChains[0])[1].Texture)
+                if (this.spritePylon.Texture == this.spritePylon.AnimationChains[0][2].Texture
+                || this.spritePylon.Texture == this.spritePylon.AnimationChains[0][1].Texture)
                     lightAlphaTarget = lightAlphaOn;
                 else
                     lightAlphaTarget = 0;
@@ -99,16 +99,16 @@ namespace StickyBump.GameObjects
 
                 alphaSpeedPerSecond = 1.5f;
                 if (this.light.Alpha < lightAlphaTarget)
-                    this.light.Alpha = (float)Math.Min(this.light.Alpha + alphaSpeedPerSecond * TimeManager.SecondDifference, lightAlphaTarget);
+                    this.light.Alpha = Math.Min(this.light.Alpha + alphaSpeedPerSecond * TimeManager.SecondDifference, lightAlphaTarget);
                 else if (this.light.Alpha > lightAlphaTarget)
-                    this.light.Alpha = (float)Math.Max(this.light.Alpha - alphaSpeedPerSecond * TimeManager.SecondDifference, lightAlphaTarget);
+                    this.light.Alpha = Math.Max(this.light.Alpha - alphaSpeedPerSecond * TimeManager.SecondDifference, lightAlphaTarget);
             }
 
             float rotationSpeedPerSecond = 1f;
             if (this.spritePylon.RelativeRotationZVelocity < rotationTarget)
-                this.spritePylon.RelativeRotationZVelocity = (float)Math.Min(this.spritePylon.RelativeRotationZVelocity + rotationSpeedPerSecond * TimeManager.SecondDifference, rotationTarget);
+                this.spritePylon.RelativeRotationZVelocity = Math.Min(this.spritePylon.RelativeRotationZVelocity + rotationSpeedPerSecond * TimeManager.SecondDifference, rotationTarget);
             else if (this.spritePylon.RelativeRotationZVelocity > rotationTarget)
-                this.spritePylon.RelativeRotationZVelocity = (float)Math.Max(this.spritePylon.RelativeRotationZVelocity - rotationSpeedPerSecond * TimeManager.SecondDifference, rotationTarget);
+                this.spritePylon.RelativeRotationZVelocity = Math.Max(this.spritePylon.RelativeRotationZVelocity - rotationSpeedPerSecond * TimeManager.SecondDifference, rotationTarget);
         }
 
         public override void Destroy()
@@ -163,7 +163,7 @@ namespace StickyBump.GameObjects
                     break;
                 case CollectorStates.Disabled:
                     this.spriteHatch.Texture = ContentCentre.texCollectorHatchOff;
-                    this.spritePylon.CurrentFrameIndex = ((List<AnimationFrame>)this.spritePylon.AnimationChains[0]).Count-1;
+                    this.spritePylon.CurrentFrameIndex = this.spritePylon.AnimationChains[0].Count-1;
                     this.spritePylon.Animate = false;
                     this.rotationTarget = 0f;
                     this.light.Alpha = 0.5f;

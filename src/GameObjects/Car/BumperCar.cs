@@ -163,7 +163,7 @@ namespace StickyBump.GameObjects.Car
             }
 
             //Particle systems
-            emitter = ContentCentre.parGameParticles.FindByName("emiTrack").Clone() as FlatRedBall.Graphics.Particle.Emitter;
+            emitter = ContentCentre.parGameParticles.FindByName("emiTrack").Clone();
             emitter.RelativePosition = new Vector3(0.0f, 0.0f, -this.Z - 0.025f);
             emitter.RelativeRotationZ = (float)Math.PI / 2.0f;
             emitter.AttachTo(this);
