@@ -127,7 +127,7 @@ namespace StickyBump.Controllers
         public void CreateWall(int x, int y, bool isSolidWall = false)
         {
             this.ArrLevel[x, y] = 1;
-            Wall wall = new Wall(this.ScrGame_, GridToPixel(x, y), isSolidWall);
+            new Wall(this.ScrGame_, GridToPixel(x, y), isSolidWall);
         }
 
         /// <summary>
@@ -158,21 +158,21 @@ namespace StickyBump.Controllers
         public void CreateTurboSpot(int x, int y)
         {
             this.ArrLevel[x, y] = 4;
-            TurboSpot collector = new TurboSpot(this.ScrGame_, GridToPixel(x, y));
+            new TurboSpot(this.ScrGame_, GridToPixel(x, y));
         }
         public void CreateRotatingArm(int x, int y, int rotatorNr)
         {
             this.ArrLevel[x, y] = 5;
-            RotatingArm collector = new RotatingArm(this.ScrGame_, GridToPixel(x, y), rotatorNr);
+            new RotatingArm(this.ScrGame_, GridToPixel(x, y), rotatorNr);
         }
 
         public void CreateEmptyCar(int x, int y, float rotation, Color color)
         {
-            BumperCar targetCar = new BumperCar(this.ScrGame_, new Vector3(GridToPixel(x, y), 0.01f), rotation, color, new CarControllerEmptyCar());
+            new BumperCar(this.ScrGame_, new Vector3(GridToPixel(x, y), 0.01f), rotation, color, new CarControllerEmptyCar());
         }
         public void CreateRaceCar(int x, int y, float rotation, Color color, int startProgressAtTrack)
         {
-            CarControllerRaceCar controller = new CarControllerRaceCar(this.ScrGame_, new Vector3(GridToPixel(x, y), 0.01f), rotation, color, startProgressAtTrack);
+            new CarControllerRaceCar(this.ScrGame_, new Vector3(GridToPixel(x, y), 0.01f), rotation, color, startProgressAtTrack);
         }
 
         public Levels.SpawnPoint GetSpawnPoint(int playerNumber)
@@ -471,7 +471,7 @@ namespace StickyBump.Controllers
         void CreatePylon(int x, int y)
         {
             ArrLevel[x, y] = 10;
-            Pylon pylon = new Pylon(this.ScrGame_, GridToPixel(x, y));
+            new Pylon(this.ScrGame_, GridToPixel(x, y));
         }
 
         #endregion

@@ -47,7 +47,7 @@ namespace StickyBump.GameObjects.Car
 				}
 				if (progressAtTrack >= 8)
 				{
-					progressAtTrack = 00;
+					progressAtTrack = 0;
 				}
 				this.targetPosition = GetNewTargetPosition();
 			}
