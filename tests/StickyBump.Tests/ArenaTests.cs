@@ -13,6 +13,7 @@ using StickyBump.GameObjects.Car;
 using StickyBump.Interface.Gui;
 using StickyBump.Lighting;
 using StickyBump.Others;
+using StickyBump.Physics;
 using StickyBump.Screens;
 using Xunit;
 
@@ -213,7 +214,7 @@ namespace StickyBump.Tests
             GameHost.Run(() =>
             {
                 Body car = sticky.BumperCar_.PhysicsBody;
-                car.SetTransform(GameHost.Controller.LevelController_.GetSpawnPoint(sticky.InternalPlayerIndex).position * 0.05f, 0);
+                car.SetTransform(GameHost.Controller.LevelController_.GetSpawnPoint(sticky.InternalPlayerIndex).position * PhysicsManager.FLAT_REDBALL_TO_METERS, 0);
                 Pylon pylon = Screen.Entities.OfType<Pylon>().First(o => o.PylonState == Pylon.PylonStates.Neutral);
                 pylon.PhysicsBody.SetTransform(car.Position - Vector2.Normalize(car.Position) * 1.2f, 0);
             });
@@ -221,7 +222,7 @@ namespace StickyBump.Tests
             GameHost.Run(() =>
             {
                 Collector collector = Screen.Entities.OfType<Collector>().First(o => o.CollectorState == Collector.CollectorStates.Enabled);
-                sticky.BumperCar_.PhysicsBody.SetTransform(new Vector2(collector.X, collector.Y) * 0.05f, 0);
+                sticky.BumperCar_.PhysicsBody.SetTransform(new Vector2(collector.X, collector.Y) * PhysicsManager.FLAT_REDBALL_TO_METERS, 0);
             });
             GameHost.FramesUntil(() => sticky.Score > score, 60);
         }

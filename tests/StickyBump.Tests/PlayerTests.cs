@@ -7,6 +7,7 @@ using StickyBump.Controllers;
 using StickyBump.GameObjects;
 using StickyBump.GameObjects.Car;
 using StickyBump.Others;
+using StickyBump.Physics;
 using StickyBump.Screens;
 using Xunit;
 using CollectorStates = StickyBump.GameObjects.Collector.CollectorStates;
@@ -264,10 +265,10 @@ namespace StickyBump.Tests
             {
                 // a pylon lying on that square would be collected or pushed: it goes to the right edge
                 foreach (Pylon pylon in GameHost.Screen.Entities.OfType<Pylon>().Where(o => o.PhysicsBody != null && o.PylonState != PylonStates.CollectedByPlayer))
-                    if ((pylon.PhysicsBody.Position / 0.05f - pixels).Length() < LevelController.WallSize)
+                    if ((pylon.PhysicsBody.Position / PhysicsManager.FLAT_REDBALL_TO_METERS - pixels).Length() < LevelController.WallSize)
                         Park(pylon);
                 Body body = Of(input).BumperCar_.PhysicsBody;
-                body.SetTransform(pixels * 0.05f, 0);
+                body.SetTransform(pixels * PhysicsManager.FLAT_REDBALL_TO_METERS, 0);
                 body.LinearVelocity = new Vector2(0, speedUp);
                 body.AngularVelocity = 0;
             });
@@ -278,15 +279,15 @@ namespace StickyBump.Tests
 
         static void Park(Pylon pylon)
         {
-            pylon.PhysicsBody.SetTransform(Grid(18, parked++ % LevelController.LevelHeight) * 0.05f, 0);
+            pylon.PhysicsBody.SetTransform(Grid(18, parked++ % LevelController.LevelHeight) * PhysicsManager.FLAT_REDBALL_TO_METERS, 0);
             pylon.PhysicsBody.LinearVelocity = Vector2.Zero;
         }
 
         static void AssertAt(Player player, Vector2 pixels, float rotation)
         {
             Body body = player.BumperCar_.PhysicsBody;
-            Assert.True((body.Position / 0.05f - pixels).Length() < 1 && Math.Abs(body.Rotation - rotation) < 0.01f,
-                player.GetName() + " at " + body.Position / 0.05f + ", " + body.Rotation);
+            Assert.True((body.Position / PhysicsManager.FLAT_REDBALL_TO_METERS - pixels).Length() < 1 && Math.Abs(body.Rotation - rotation) < 0.01f,
+                player.GetName() + " at " + body.Position / PhysicsManager.FLAT_REDBALL_TO_METERS + ", " + body.Rotation);
         }
 
         static Vector2 Grid(int column, int row)
